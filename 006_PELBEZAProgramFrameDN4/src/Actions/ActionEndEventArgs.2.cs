@@ -1,0 +1,16 @@
+using System;
+
+namespace PELBEZA.ProgramFrame.DN4.Actions
+{
+    /// <summary>
+    /// Event data for EndExecute.
+    /// </summary>
+    public class ActionEndEventArgs : System.EventArgs
+    {
+
+        public ActionEndEventArgs(ActionResult res)
+        {
+        }
+
+    }
+}

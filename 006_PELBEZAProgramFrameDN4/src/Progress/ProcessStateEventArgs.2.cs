@@ -1,0 +1,11 @@
+using System;
+
+namespace PELBEZA.ProgramFrame.DN4.Progress
+{
+    /// <summary>
+    ///  EventArgs für die Worker Process Komponente
+    /// </summary>
+    public class ProcessStateEventArgs : EventArgs
+    {
+    }
+}
