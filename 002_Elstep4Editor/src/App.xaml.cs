@@ -50,7 +50,7 @@ namespace Elstep_4_Editor
             // step hands over the options object and the paths.
             try
             {
-                ProgramGlobals.Initialize(new Elstep_4_Editor.ProgramFrame.UserOptions(), ProgramFrame.ProgramInfo.UserProgramOptionPath, ProgramInfo.LanguageDataPath, ProgramInfo.UserLogfilePath, ProgramInfo.AssemblyVersion, new Version(4, 0));
+                ProgramGlobals.Initialize(new Elstep_4_Editor.ProgramFrame.UserOptions(), ProgramInfo.UserProgramOptionPath, ProgramInfo.LanguageDataPath, ProgramInfo.UserLogfilePath, ProgramInfo.AssemblyVersion, new Version(4, 0));
             }
             catch (Exception ex)
             {

@@ -537,12 +537,12 @@ namespace Elstep_4_Editor
             // and the last tab created stays selected.
             switch (Elstep4Globals.Device.ControlMode)
             {
-                case ElstepControlMode.NC_Program:
+                case ElstepControlMode.NCProgram:
                     this.HideDocumentContent("Channels");
                     this.SelectedDocumentContentID = "NC-Program";
 
                     break;
-                case ElstepControlMode.Channel:
+                case ElstepControlMode.Channels:
                     this.HideDocumentContent("NC-Program");
                     this.SelectedDocumentContentID = "Channels";
                     
@@ -780,11 +780,11 @@ namespace Elstep_4_Editor
                     // device mode still matches the options loaded in Initialize.
                     switch (((UserOptions)ProgramGlobals.UserOptions).ControlMode)
                     {
-                        case ElstepControlMode.Channel:
+                        case ElstepControlMode.Channels:
                             ProgramGlobals.ActionList.SetOption("SaveFileDialog", "Filter", "SaveFileDlg_Channels_Filter");
                             ProgramGlobals.ActionList.SetOption("SaveFileDialog", "Title", "SaveFileDlg_Channels_Title");
                             break;
-                        case ElstepControlMode.NC_Program:
+                        case ElstepControlMode.NCProgram:
                             ProgramGlobals.ActionList.SetOption("SaveFileDialog", "Filter", "SaveFileDlg_NCProgram_Filter");
                             ProgramGlobals.ActionList.SetOption("SaveFileDialog", "Title", "SaveFileDlg_NCProgram_Title");
                             break;
@@ -909,7 +909,7 @@ namespace Elstep_4_Editor
                     #region  Daten an das Gerät übertragen  - (Menü Gerät)  ---=
                     switch (Elstep4Globals.Device.ControlMode)
                     {
-                        case ElstepControlMode.NC_Program:
+                        case ElstepControlMode.NCProgram:
                             #region -  NC Programm -
                             // - Selektierte Zeile bestimmen
                             ShowNCProgramRowSelectionAction.RowSelectionActionResult NCRes = (ShowNCProgramRowSelectionAction.RowSelectionActionResult)ProgramGlobals.ActionList.Execute("ShowNCProgramRowSelection", true);
@@ -921,7 +921,7 @@ namespace Elstep_4_Editor
 
                             #endregion
                             break;
-                        case ElstepControlMode.Channel:
+                        case ElstepControlMode.Channels:
                             #region -  Kanaldaten -
 
                             ShowChannelRowSelectionAction.RowSelectionActionResult ChannelRes = (ShowChannelRowSelectionAction.RowSelectionActionResult)ProgramGlobals.ActionList.Execute("ShowChannelRowSelection", true);
@@ -945,7 +945,7 @@ namespace Elstep_4_Editor
                     ElstepControlMode CM = Elstep4Globals.Device.ControlMode;
                     switch (CM)
                     {
-                        case ElstepControlMode.NC_Program:
+                        case ElstepControlMode.NCProgram:
                             #region -  NC Programm -
                             //Auswahlbereich aller zu empfangenden Zeilen
                             ShowNCProgramRowSelectionAction.RowSelectionActionResult NCRes = (ShowNCProgramRowSelectionAction.RowSelectionActionResult)ProgramGlobals.ActionList.Execute("ShowNCProgramRowSelection");
@@ -958,7 +958,7 @@ namespace Elstep_4_Editor
 
                             #endregion
                             break;
-                        case ElstepControlMode.Channel:
+                        case ElstepControlMode.Channels:
                             #region -  Kanaldaten -
                             //Auswahlbereich aller zu empfangenden Zeilen
                             ShowChannelRowSelectionAction.RowSelectionActionResult ChannelRes = (ShowChannelRowSelectionAction.RowSelectionActionResult)ProgramGlobals.ActionList.Execute("ShowChannelRowSelection");
@@ -1796,7 +1796,7 @@ namespace Elstep_4_Editor
 
                 switch (Elstep4Globals.Device.ControlMode)
                 {
-                    case ElstepControlMode.NC_Program:
+                    case ElstepControlMode.NCProgram:
                         #region - NC PRogramm -
                         Elstep4Globals.Device.SendZeile1 = FirstRow;
                         Elstep4Globals.Device.SendZeile2 = LastRow;
@@ -1816,7 +1816,7 @@ namespace Elstep_4_Editor
                         Device_SendNCProgramData("START");
                         #endregion
                         break;
-                    case ElstepControlMode.Channel:
+                    case ElstepControlMode.Channels:
                         #region - Kanal -
                         Elstep4Globals.Device.SendZeile1 = FirstRow;
                         Elstep4Globals.Device.SendZeile2 = LastRow;
@@ -1897,7 +1897,7 @@ namespace Elstep_4_Editor
                     Double[] Para;
                     // The row's free-text parameter field is parsed into numbers here. If nothing
                     // parses, the command below falls back to just the row number and G-function.
-                    Elstep4.Driver.EL4Helper.GetWertF(out Para, DataRow.Parameter);
+                    Elstep_4_Editor.EL4Helper.GetWertF(out Para, DataRow.Parameter);
 
                     if (Para == null || Para.Length == 0)
                     {
@@ -1986,7 +1986,7 @@ namespace Elstep_4_Editor
                     Double[] Para;
                     // The ChannelData text is parsed into numbers. An empty result sends only
                     // "K<channel>" with no values.
-                    Elstep4.Driver.EL4Helper.GetWertF(out Para, DataRow.ChannelData);
+                    Elstep_4_Editor.EL4Helper.GetWertF(out Para, DataRow.ChannelData);
 
                     if (Para == null || Para.Length == 0)
                     {
@@ -2040,7 +2040,7 @@ namespace Elstep_4_Editor
 
                 switch (Elstep4Globals.Device.ControlMode)
                 {
-                    case ElstepControlMode.NC_Program:
+                    case ElstepControlMode.NCProgram:
                         #region - NC Programm -
                         Elstep4Globals.Device.SendZeile1 = FirstRow;
                         Elstep4Globals.Device.SendZeile2 = LastRow;
@@ -2051,7 +2051,7 @@ namespace Elstep_4_Editor
                         DeviceReceiveNCProgramData("START");
                         #endregion
                         break;
-                    case ElstepControlMode.Channel:
+                    case ElstepControlMode.Channels:
                         #region - Kanal -
                         Elstep4Globals.Device.SendZeile1 = FirstRow;
                         Elstep4Globals.Device.SendZeile2 = LastRow;
@@ -2097,7 +2097,7 @@ namespace Elstep_4_Editor
                     // The numbers are parsed from the raw reply S, not from the trimmed St.
                     // para[0] is skipped, para[1] becomes the G-function and the rest become the
                     // parameter text. A reply with fewer than two numbers throws on para[1].
-                    Elstep4.Driver.EL4Helper.GetWertF(out para, S);
+                    Elstep_4_Editor.EL4Helper.GetWertF(out para, S);
 
                     DataRow.GFunction = Convert.ToInt32(para[1]);
                     for (int i = 2; i < para.Length; ++i)
@@ -2120,7 +2120,7 @@ namespace Elstep_4_Editor
                         ParameterEditorItem DataRow = (ParameterEditorItem)GetDocumentProperty("Parameters", "row" + Z);
 
                         Double[] para;
-                        Elstep4.Driver.EL4Helper.GetWertF(out para, S);
+                        Elstep_4_Editor.EL4Helper.GetWertF(out para, S);
                         DataRow.ParameterValue = para[1];
                     }
             }
@@ -2185,7 +2185,7 @@ namespace Elstep_4_Editor
                     StringBuilder sb = new StringBuilder();
                     ChannelEditorItem DataRow = (ChannelEditorItem)GetDocumentProperty("Channels", "row" + Elstep4Globals.Device.SendZeile);
                     Double[] para;
-                    Elstep4.Driver.EL4Helper.GetWertF(out para, S);
+                    Elstep_4_Editor.EL4Helper.GetWertF(out para, S);
 
                     // Starts at index 1. A reply holding only one number leaves ChannelData as an
                     // empty string.
@@ -2207,7 +2207,7 @@ namespace Elstep_4_Editor
                         ParameterEditorItem DataRow = (ParameterEditorItem)GetDocumentProperty("Parameters", "row" + Z);
 
                         Double[] para;
-                        Elstep4.Driver.EL4Helper.GetWertF(out para, S);
+                        Elstep_4_Editor.EL4Helper.GetWertF(out para, S);
                         // para[1] is taken as the parameter value. A reply with fewer than two
                         // numbers throws IndexOutOfRangeException, and no catch in this method
                         // handles it.

@@ -665,6 +665,11 @@ namespace Elstep4.Driver
         /// Kanäle
         /// </summary>
         Channels,
+
+        /// <summary>
+        /// noch keine Auswahl
+        /// </summary>
+        None,
     }
 
     /// <summary>

@@ -6,6 +6,14 @@ namespace PELBEZA.ProgramFrame.DN2.DeviceDriver.SerialPort
         { }
 
         /// <summary>
+        /// Die Verbindung, wie sie CreateNewConnection anlegt.
+        /// </summary>
+        protected new SerialDeviceConnection Connection
+        {
+            get { return (SerialDeviceConnection)base.Connection; }
+        }
+
+        /// <summary>
         /// The cast throws InvalidCastException if Connection is not a SerialDeviceConnection. The
         /// connection made in CreateNewConnection meets this.
         /// </summary>

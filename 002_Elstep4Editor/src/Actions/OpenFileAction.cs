@@ -50,8 +50,8 @@ namespace Elstep_4_Editor.Actions
               LoadGridColumnWidth(iniFile);
               // Device and saved user options are both set so the driver and the next session
               // agree on the mode.
-              Elstep4Globals.Device.ControlMode = ElstepControlMode.Channel;
-              ((ProgramFrame.UserOptions)ProgramGlobals.UserOptions).ControlMode = ElstepControlMode.Channel;
+              Elstep4Globals.Device.ControlMode = ElstepControlMode.Channels;
+              ((ProgramFrame.UserOptions)ProgramGlobals.UserOptions).ControlMode = ElstepControlMode.Channels;
               ProgramGlobals.DocumentManager["Main"].HideDocumentContent("NC-Program");
               ProgramGlobals.DocumentManager["Main"].ShowDocumentContent("Channels", 0);
               success = true;

@@ -9,7 +9,6 @@ namespace Elstep_4_Editor.Actions
     using System.Linq;
     using System.Text;
     using System.Threading;
-    using PELBEZA.ProgramFrame.DN4.Device;
     using PELBEZA.ProgramFrame.DN4.Data;
     using Elstep4.Driver;
     using Elstep_4_Editor.DocumentContent;
@@ -105,7 +104,7 @@ namespace Elstep_4_Editor.Actions
             {
                 switch (Elstep4Globals.Device.ControlMode)
                 {
-                    case (ElstepControlMode.NcProgram):
+                    case (ElstepControlMode.NCProgram):
                         {
                             string[] values = Elstep4Globals.Device.ReadNCProgram(args.FirstRow, args.LastRow, args.ProgressState);
 
@@ -120,7 +119,7 @@ namespace Elstep_4_Editor.Actions
                                 string globalMask = string.Empty;
                                 string globalParameter = string.Empty;
 
-                                IDataSourceItem gFunctionItem = ProgramGlobals.DataSources["GFF"].GetItem(globalGFunction);
+                                object gFunctionItem = ProgramGlobals.DataSources["GFF"].GetItem(globalGFunction);
 
                                 if (gFunctionItem is GFunctionTemplateItem)
                                 {
@@ -198,7 +197,7 @@ namespace Elstep_4_Editor.Actions
                         }
                         break;
 
-                    case (ElstepControlMode.Channel):
+                    case (ElstepControlMode.Channels):
                         {
                             string[] values = Elstep4Globals.Device.ReadChannels(args.FirstRow, args.LastRow, args.ProgressState);
 
@@ -266,13 +265,13 @@ namespace Elstep_4_Editor.Actions
                 // exception is swallowed without an OnError call.
                 switch (Elstep4Globals.Device.ControlMode)
                 {
-                    case (ElstepControlMode.NcProgram):
+                    case (ElstepControlMode.NCProgram):
                         {
                             ((ReadDataFromDeviceAction)args.Source).OnError(new ActionErrorEventArgs(args.Source, "ErrMsg_LoadNCProgramFromDevice", ex));
                         }
                         break;
 
-                    case (ElstepControlMode.Channel):
+                    case (ElstepControlMode.Channels):
                         {
                             ((ReadDataFromDeviceAction)args.Source).OnError(new ActionErrorEventArgs(args.Source, "ErrMsg_LoadChannelFromDevice", ex));
                         }

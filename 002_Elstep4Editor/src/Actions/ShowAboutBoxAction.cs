@@ -1,10 +1,7 @@
 using System;
 using PELBEZA.ProgramFrame.DN4;
 using PELBEZA.ProgramFrame.DN4.Actions;
-using PELBEZA.ProgramFrame.DN4.Database;
-using PELBEZA.ProgramFrame.DN4.Databases.IPCDatabase;
 using PELBEZA.ProgramFrame.DN4.Default.Actions;
-using PELBEZA.ProgramFrame.DN4.Resources;
 
 namespace Elstep_4_Editor.Actions
 {

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using PELBEZA.ProgramFrame.DN4;
-using PELBEZA.ProgramFrame.DN4.DataSources;
-using PELBEZA.ProgramFrame.DN4.DatabaseInterfaces;
 using Elstep_4_Editor.DataSources;
 
 namespace Elstep_4_Editor.Controls

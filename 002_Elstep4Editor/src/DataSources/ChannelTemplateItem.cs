@@ -1,48 +1,54 @@
-    using PELBEZA.ProgramFrame.DN4;
-    using System;
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
 
-    namespace Elstep_4_Editor.DataSources
+namespace Elstep_4_Editor.DataSources
+{
+  /// <summary>
+  /// Parses one channel template line "mask;(a/b/c)(a/b/c)..." into a mask and its parameter
+  /// ranges.
+  /// </summary>
+  public class ChannelTemplateItem
+  {
+    public string Mask { get; private set; }
+    public TemplateValueItem[] Parameters { get; private set; }
+
+    // create default value based on mask and parameters
+    public string DefaultText
     {
-        /// <summary>
-        /// Built from one semicolon-separated INI value with five fields: channel;transmission
-        /// type;mode;partner;NC program. Fewer fields throw IndexOutOfRangeException, and a
-        /// non-numeric first field throws FormatException. Fields after the fifth are ignored.
-        /// </summary>
-        public class ChannelTemplateItem
-        {
-            public ChannelTemplateItem(string svalues)
-            {
-                string[] tmp = svalues.Split(';');
-                // Kanal
-                this.Channel = int.Parse(tmp[0]);
-                // Übertragungsart
-                this.TransmissionType = tmp[1];
-                // Mode
-                this.Mode = tmp[2];
-                // Quelle/Ziel
-                this.CommunicationPartner = tmp[3];
-                // NC-Programm mit Nummer
-                this.NCProgram = tmp[4];
-            }
-
-
-            /// <summary>
-            /// Kanal
-            /// </summary>
-            public int Channel { get; private set; }
-
-            /// <summary>
-            /// TransmissionType
-            /// </summary>
-            public string TransmissionType { get; private set; }
-
-            /// <summary>
-            /// Mode
-            /// </summary>
-            public string Mode { get; private set; }
-
-            public string CommunicationPartner { get; private set; }
-
-            public string NCProgram { get; private set; }
-        }
+      get
+      {
+        return EL4Helper.CreateMaskValue(Mask, Parameters);
+      }
     }
+
+    public ChannelTemplateItem(string line)
+    {
+      Parse(line);
+    }
+
+    private void Parse(string line)
+    {
+      var words = line.Split(new[] { ';' }, StringSplitOptions.None);
+      // A line without a ';' leaves Mask and Parameters null, so DefaultText would then get nulls.
+      if (words != null && words.Length >= 2)
+      {
+        var list = new List<TemplateValueItem>();
+        Mask = words[0]; // maske, immer vorhanden
+        var matches = Regex.Matches(words[1], "\\(.+?\\)", RegexOptions.IgnoreCase); // parameter teil, kann fehlen.
+        foreach (Match match in matches)
+        {
+          var part = match.Value.Trim('(', ')');
+          var splist = part.Split('/');
+          // Groups with other than three slash-separated numbers are skipped silently.
+          if (splist != null && splist.Length == 3)
+          {
+            // Numbers are parsed with the current culture.
+            list.Add(new TemplateValueItem(Convert.ToDouble(splist[0]), Convert.ToDouble(splist[1]), Convert.ToDouble(splist[2])));
+          }
+        }
+        Parameters = list.ToArray();
+      }
+    }
+  }
+}

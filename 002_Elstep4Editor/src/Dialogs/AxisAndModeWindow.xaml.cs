@@ -33,10 +33,10 @@ namespace Elstep_4_Editor.Dialogs
         switch (Elstep4Globals.Device.ControlMode)
         {
 
-          case Elstep4.Driver.ElstepControlMode.Terminal:
+          case Elstep4.Driver.ElstepControlMode.NCProgram:
             this.ComboBox_Mode.SelectedIndex = 0;
             break;
-          case Elstep4.Driver.ElstepControlMode.Channel:
+          case Elstep4.Driver.ElstepControlMode.Channels:
             this.ComboBox_Mode.SelectedIndex = 1;
             break;
         }
@@ -134,15 +134,15 @@ namespace Elstep_4_Editor.Dialogs
           // Terminal mode shows the NC program document and hides the channel document; channel
           // mode does the reverse.
           case 0:
-            Elstep4Globals.Device.ControlMode = Elstep4.Driver.ElstepControlMode.Terminal;
-            ((Elstep_4_Editor.ProgramFrame.UserOptions)ProgramGlobals.UserOptions).ControlMode = Elstep4.Driver.ElstepControlMode.Terminal;
+            Elstep4Globals.Device.ControlMode = Elstep4.Driver.ElstepControlMode.NCProgram;
+            ((Elstep_4_Editor.ProgramFrame.UserOptions)ProgramGlobals.UserOptions).ControlMode = Elstep4.Driver.ElstepControlMode.NCProgram;
             ProgramGlobals.DocumentManager["Main"].ShowDocumentContent("NC-Program", new Object[] { 0 });
             ProgramGlobals.DocumentManager["Main"].HideDocumentContent("Channels");
 
             break;
           case 1:
-            Elstep4Globals.Device.ControlMode = Elstep4.Driver.ElstepControlMode.Channel;
-            ((Elstep_4_Editor.ProgramFrame.UserOptions)ProgramGlobals.UserOptions).ControlMode = Elstep4.Driver.ElstepControlMode.Channel;
+            Elstep4Globals.Device.ControlMode = Elstep4.Driver.ElstepControlMode.Channels;
+            ((Elstep_4_Editor.ProgramFrame.UserOptions)ProgramGlobals.UserOptions).ControlMode = Elstep4.Driver.ElstepControlMode.Channels;
             ProgramGlobals.DocumentManager["Main"].HideDocumentContent("NC-Program");
             ProgramGlobals.DocumentManager["Main"].ShowDocumentContent("Channels", new Object[] { 0 });
             break;

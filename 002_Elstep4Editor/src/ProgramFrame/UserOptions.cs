@@ -90,9 +90,9 @@ namespace Elstep_4_Editor.ProgramFrame
         using (System.IO.FileStream fs = new System.IO.FileStream(ProgramGlobals.UserProgramOptionPath,
           System.IO.FileMode.Open, System.IO.FileAccess.Read))
         {
-          System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf =
-            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-          options = (UserOptions)bf.Deserialize(fs);
+          System.Runtime.Serialization.DataContractSerializer bf =
+            new System.Runtime.Serialization.DataContractSerializer(typeof(UserOptions));
+          options = (UserOptions)bf.ReadObject(fs);
           fs.Close();
         }
         Assign(options);

@@ -5,7 +5,7 @@ namespace PELBEZA.ProgramFrame.DN4.Actions
     /// <summary>
     /// Event data for EndExecute.
     /// </summary>
-    public class ActionEndEventArgs : System.EventArgs
+    public partial class ActionEndEventArgs : System.EventArgs
     {
 
         public ActionEndEventArgs(ActionResult res)

@@ -5,7 +5,7 @@ namespace PELBEZA.ProgramFrame.DN4.Actions
     /// <summary>
     /// Event data for an action that has ended, carrying the action and the result it produced.
     /// </summary>
-    public class ActionEndEventArgs : EventArgs
+    public partial class ActionEndEventArgs : EventArgs
     {
         public ActionEndEventArgs(IAction Source, ActionResult Result)
         {

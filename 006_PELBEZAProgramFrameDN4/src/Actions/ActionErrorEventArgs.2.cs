@@ -6,7 +6,7 @@ namespace PELBEZA.ProgramFrame.DN4.Actions
     /// <summary>
     /// Event data for the Error event of IAction.
     /// </summary>
-    public class ActionErrorEventArgs : System.EventArgs
+    public partial class ActionErrorEventArgs : System.EventArgs
     {
     }
 }

@@ -6,7 +6,7 @@ namespace PELBEZA.ProgramFrame.DN4.Actions
     /// Event data for an action that failed, carrying the action, a message and the exception, if
     /// any.
     /// </summary>
-    public class ActionErrorEventArgs : EventArgs
+    public partial class ActionErrorEventArgs : EventArgs
     {
         public ActionErrorEventArgs(IAction Source, string Message, Exception Exception)
         {

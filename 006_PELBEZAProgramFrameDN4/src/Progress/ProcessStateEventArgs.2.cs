@@ -5,7 +5,7 @@ namespace PELBEZA.ProgramFrame.DN4.Progress
     /// <summary>
     ///  EventArgs für die Worker Process Komponente
     /// </summary>
-    public class ProcessStateEventArgs : EventArgs
+    public partial class ProcessStateEventArgs : EventArgs
     {
     }
 }

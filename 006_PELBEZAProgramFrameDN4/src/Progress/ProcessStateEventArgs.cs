@@ -5,7 +5,7 @@ namespace PELBEZA.ProgramFrame.DN4.Progress
     /// <summary>
     /// Event data that carries a progress state.
     /// </summary>
-    public class ProcessStateEventArgs : EventArgs
+    public partial class ProcessStateEventArgs : EventArgs
     {
         public ProcessStateEventArgs(IProgressState progressState)
         {
