@@ -65,7 +65,7 @@ namespace TLM.Data
                 {
                     // Seeking the base stream while the StreamReader still holds buffered data can
                     // mix old and new text; this relies on being called once per fresh reader.
-                    this.textReader.BaseStream.Seek(0, SeekOrigin.Begin);
+                    if (this.textReader.BaseStream.CanSeek) this.textReader.BaseStream.Seek(0, SeekOrigin.Begin);
                     
                     while (!this.textReader.EndOfStream && !isisoFound) 
                     {
@@ -119,7 +119,7 @@ namespace TLM.Data
 
             try
             {
-                this.textReader.BaseStream.Seek(0, SeekOrigin.Begin);
+                if (this.textReader.BaseStream.CanSeek) this.textReader.BaseStream.Seek(0, SeekOrigin.Begin);
 
                 while (!this.textReader.EndOfStream)
                 {
@@ -206,7 +206,7 @@ namespace TLM.Data
 
             try
             {
-                this.textReader.BaseStream.Seek(0, SeekOrigin.Begin);
+                if (this.textReader.BaseStream.CanSeek) this.textReader.BaseStream.Seek(0, SeekOrigin.Begin);
 
                 while (!this.textReader.EndOfStream)
                 {
