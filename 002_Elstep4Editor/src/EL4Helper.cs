@@ -75,7 +75,16 @@ namespace Elstep_4_Editor
 
     public static string CreateMaskValue(string Maske, Elstep_4_Editor.DataSources.TemplateValueItem[] Items)
     {
-      return ValueMaskTextBox.Parse(Maske, string.Empty);
+      // The default values, written as GetWertF reads them: '.' as decimal point, separated by spaces.
+      StringBuilder sb = new StringBuilder();
+      if (Items != null)
+      {
+        foreach (Elstep_4_Editor.DataSources.TemplateValueItem item in Items)
+        {
+          sb.Append(Convert.ToString(item.DefaultValue, CultureInfo.InvariantCulture)).Append(' ');
+        }
+      }
+      return ValueMaskTextBox.Parse(Maske, sb.ToString());
     }
 
     public static string GetValueString(double value, int length)

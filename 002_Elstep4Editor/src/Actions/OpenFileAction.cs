@@ -133,6 +133,11 @@ namespace Elstep_4_Editor.Actions
             var snum = namevalue[1].Trim(';').Replace('.', ',');
             item.ParameterValue = Convert.ToDouble(snum, culture);
           }
+          // The comment follows the ';'; a missing comment keeps the row's previous comment.
+          if (teiean.Split(';').Length >= 2)
+          {
+            item.Comment = EL4Helper.GetTeiString(teiean, 1);
+          }
         }
       }
     }

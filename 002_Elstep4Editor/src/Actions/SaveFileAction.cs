@@ -212,17 +212,17 @@ namespace Elstep_4_Editor.Actions
             // becomes 120.
             Liste[0] = Convert.ToInt32(((DataGridLength)ProgramGlobals.DocumentManager["Main"].GetDocumentProperty("Channels", "DataGridColumnWidth_ChannelData")).Value);
             Liste[1] = Convert.ToInt32(((DataGridLength)ProgramGlobals.DocumentManager["Main"].GetDocumentProperty("Channels", "DataGridColumnWidth_Comment")).Value);
-            // Written as "data width:comment width", e.g. "KL=120:300".
-            f.Write("Spalten", "KL", string.Format("{0}:{1}", Liste[0], Liste[1]));
+            // Written as "data width;comment width", e.g. "KL=120;300", as LoadGridColumnWidth reads it.
+            f.Write("Spalten", "KL", string.Format("{0};{1}", Liste[0], Liste[1]));
 
 
             Liste[0] = Convert.ToInt32(((DataGridLength)ProgramGlobals.DocumentManager["Main"].GetDocumentProperty("Parameters", "DataGridColumnWidth_ParameterValue")).Value);
             Liste[1] = Convert.ToInt32(((DataGridLength)ProgramGlobals.DocumentManager["Main"].GetDocumentProperty("Parameters", "DataGridColumnWidth_Comment")).Value);
-            f.Write("Spalten", "PL", string.Format("{0}:{1}", Liste[0], Liste[1]));
+            f.Write("Spalten", "PL", string.Format("{0};{1}", Liste[0], Liste[1]));
 
             Liste[0] = Convert.ToInt32(((DataGridLength)ProgramGlobals.DocumentManager["Main"].GetDocumentProperty("TerminalList", "DataGridColumnWidth_Data")).Value);
             Liste[1] = Convert.ToInt32(((DataGridLength)ProgramGlobals.DocumentManager["Main"].GetDocumentProperty("TerminalList", "DataGridColumnWidth_Comment")).Value);
-            f.Write("Spalten", "TL", string.Format("{0}:{1}", Liste[0], Liste[1]));
+            f.Write("Spalten", "TL", string.Format("{0};{1}", Liste[0], Liste[1]));
         }
 
         //Write channel list into ini file

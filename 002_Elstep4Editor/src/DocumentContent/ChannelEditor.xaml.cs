@@ -76,6 +76,10 @@ namespace Elstep_4_Editor.DocumentContent
             {
                 this.MenuItem_ClearRows_Click(this, null);
             }
+            else if (string.Compare(PropertyName, "Rows", true) == 0)
+            {
+                this.UseRows((ChannelEditorItem[])PropertyValue);
+            }
         }
 
         public override object GetDocumentProperty(string PropertyName)
@@ -139,6 +143,20 @@ namespace Elstep_4_Editor.DocumentContent
                 item.Mask = templateItem.Mask;
                 item.ChannelData = templateItem.DefaultText;
                 item.Comment = string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// Daten übernehmen; ChannelNumber der gelesenen Zeile ist der Index in Items.
+        /// </summary>
+        private void UseRows(ChannelEditorItem[] rows)
+        {
+            foreach (ChannelEditorItem row in rows)
+            {
+                ChannelEditorItem localRow = this.Items[row.ChannelNumber];
+                localRow.Mask = row.Mask;
+                localRow.ChannelData = row.ChannelData;
+                localRow.Comment = row.Comment;
             }
         }
 

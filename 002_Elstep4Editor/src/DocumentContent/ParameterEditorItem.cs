@@ -221,9 +221,9 @@ namespace Elstep_4_Editor.DocumentContent
                 if (this.pParameterValue < this.pMin)
                     this.pParameterValue = this.pMin;
 
-                //是否小于最小值
-                if (this.pParameterValue < this.pMin)
-                    this.pParameterValue = this.pMin;
+                // A value above Max is lowered to Max.
+                if (this.pParameterValue > this.pMax)
+                    this.pParameterValue = this.pMax;
             }
         }
         #endregion
