@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Text;
-using Elstep_4_Editor;
 using Elstep_4_Editor.DataSources;
 using Elstep_4_Editor.ProgramFrame;
 using PELBEZA.ProgramFrame.DN4;

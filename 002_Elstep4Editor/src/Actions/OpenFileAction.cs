@@ -134,9 +134,10 @@ namespace Elstep_4_Editor.Actions
             item.ParameterValue = Convert.ToDouble(snum, culture);
           }
           // The comment follows the ';'; a missing comment keeps the row's previous comment.
-          if (teiean.Split(';').Length >= 2)
+          var parts = teiean.Split(';');
+          if (parts.Length >= 2)
           {
-            item.Comment = EL4Helper.GetTeiString(teiean, 1);
+            item.Comment = parts[1];
           }
         }
       }
