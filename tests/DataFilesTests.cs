@@ -120,6 +120,9 @@ namespace Elstep4.Tests
                 Assert.Equal("Position absolut", move.Description);
                 Assert.Equal("Pos:###### V:####", move.Mask);
                 Assert.Equal(2, move.Parameters.Length);
+                // a G number without a template gives null, as a missing channel does
+                Assert.Null(functions.GetItem(0));
+                Assert.Same(move, functions.GetItem(1));
 
                 ChannelTemplateCollection channels = new ChannelTemplateCollection();
                 channels.Load();

@@ -1041,7 +1041,7 @@ namespace Elstep_4_Editor
             {
                 if (e.Command is System.Windows.Input.RoutedCommand)
                 {
-                    ProgramGlobals.UserMessages.ShowSystemError("Elstep_4_Editor.MainWindow.CommandBinding_Executed", ex, "ErrorMsg_ExecuteCommand", ((System.Windows.Input.RoutedCommand)e.Command).Name);
+                    ProgramGlobals.UserMessages.ShowSystemError("Elstep_4_Editor.MainWindow.CommandBinding_Executed", ex, "ErrorMsg_ExecuteCommand", (object)((System.Windows.Input.RoutedCommand)e.Command).Name);
                 }
                 else
                 {
@@ -1142,7 +1142,7 @@ namespace Elstep_4_Editor
             {
                 if (e.Command is System.Windows.Input.RoutedCommand)
                 {
-                    ProgramGlobals.UserMessages.ShowSystemError("Elstep_4_Editor.MainWindow.CommandBinding_CanExecute", ex, "ErrorMsg_ExecuteCommand", ((System.Windows.Input.RoutedCommand)e.Command).Name);
+                    ProgramGlobals.UserMessages.ShowSystemError("Elstep_4_Editor.MainWindow.CommandBinding_CanExecute", ex, "ErrorMsg_ExecuteCommand", (object)((System.Windows.Input.RoutedCommand)e.Command).Name);
                 }
                 else
                 {
@@ -1860,10 +1860,12 @@ namespace Elstep_4_Editor
                 Elstep4Globals.Device.SendZeile = Elstep4Globals.Device.SendZeile + 1;
                 // The transfer ends once SendZeile passes SendZeile3. The command sent at
                 // SendZeile == SendZeile3 is the closing "E". Its acknowledge pushes SendZeile to
-                // SendZeile3 + 1 and sets SendMod to 0.
+                // SendZeile3 + 1, sets SendMod to 0 and clears OnCom, so that a later read does
+                // not hand its replies to this handler.
                 if (Elstep4Globals.Device.SendZeile > Elstep4Globals.Device.SendZeile3)
                 {
                     Elstep4Globals.Device.SendMod = 0;
+                    Elstep4Globals.Device.OnCom = null;
                 }
                 else
                     Flag = 1;
@@ -1964,6 +1966,7 @@ namespace Elstep_4_Editor
                 if (Elstep4Globals.Device.SendZeile > Elstep4Globals.Device.SendZeile3)
                 {
                     Elstep4Globals.Device.SendMod = 0;
+                    Elstep4Globals.Device.OnCom = null;
                 }
                 else
                     Flag = 1;

@@ -24,8 +24,8 @@ namespace Elstep_4_Editor.DataSources
         private const string G_Section_FR = "GFunktionenF";
 
         /// <summary>
-        /// Keys are int; GetItem, GetValue and ContainsKey unbox their argument to int, so a key of
-        /// any other boxed type throws InvalidCastException.
+        /// Keys are int; GetValue and ContainsKey unbox their argument to int, so a key of any
+        /// other boxed type throws InvalidCastException (GetItem gives null).
         /// </summary>
         private Dictionary<int, GFunctionTemplateItem> pItems = new Dictionary<int, GFunctionTemplateItem>();
 
@@ -88,8 +88,15 @@ namespace Elstep_4_Editor.DataSources
 
         public object GetItem(params object[] Keys)
         {
-            // Only the first key is used; an unknown key throws KeyNotFoundException.
-            return this.pItems[((int)Keys[0])];
+            try
+            {
+                // Only the first key is used; a missing key gives null.
+                return this.pItems[((int)Keys[0])];
+            }
+            catch (Exception)
+            {
+                return null;
+            }
         }
 
         /// <summary>
