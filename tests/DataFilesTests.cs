@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using Elstep_4_Editor.DataSources;
@@ -70,6 +71,8 @@ namespace Elstep4.Tests
                 Assert.Equal("Open file", ProgramGlobals.Translate["OpenFileDlg_Title"]);
                 Assert.Equal("All data in the editor will be cleared.\r\nDo you want to continue?", ProgramGlobals.Translate["QuestionBeforeNew"]);
                 Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => ProgramGlobals.Translate["Unbekannt"]);
+                Assert.Equal("Vorgabe", ProgramGlobals.Translate["Unbekannt", "Vorgabe"]);
+                Assert.Equal("Open file", ProgramGlobals.Translate["OpenFileDlg_Title", "Vorgabe"]);
             }
             finally
             {
@@ -101,6 +104,7 @@ namespace Elstep4.Tests
         public void Templates_LoadFromTheUsersIniUnderGerman()
         {
             string home = Environment.GetEnvironmentVariable("HOME");
+            CultureInfo culture = CultureInfo.CurrentCulture;
             // My Documents is HOME/Documents here
             string userHome = NewFolder();
             string userFiles = Path.Combine(userHome, "Documents", "Elstep4Editor");
@@ -129,10 +133,16 @@ namespace Elstep4.Tests
                 ChannelTemplateItem channel = channels.GetChannelTemplateItem(0);
                 Assert.Equal("N:# V:#### M:#", channel.Mask);
                 Assert.Equal(2000, channel.Parameters[1].DefaultValue);
+
+                // values with a decimal point read the same under a German culture
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                Assert.Equal(100.5, new GFunctionTemplateItem("G05=Weg;Weg:#####;(100.50/0.5/999)").Parameters[0].DefaultValue);
+                Assert.Equal(0.5, new ChannelTemplateItem("N:#;(1.5/0.5/9)").Parameters[0].Minimum);
             }
             finally
             {
                 Environment.SetEnvironmentVariable("HOME", home);
+                CultureInfo.CurrentCulture = culture;
             }
         }
 
@@ -163,6 +173,16 @@ namespace Elstep4.Tests
 
                 fileReader.ReadWithoutComments(out culture, out cultures, out rows);
                 Assert.Single(rows);
+            }
+            // a space before '=' in the file's own iso- entry
+            using (StreamReader reader = new StreamReader(new MemoryStream(Encoding.UTF8.GetBytes("iso=en-US\niso-en-US =English\n"))))
+            {
+                TLM.CultureItem culture;
+                TLM.CultureItem[] cultures;
+                LanguageDataRow[] rows;
+                new LanguageFileReader(reader).Read(out culture, out cultures, out rows);
+                Assert.Equal("English", culture.Name);
+                Assert.Equal("en-US", cultures[0].ISO);
             }
         }
     }

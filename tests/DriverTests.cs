@@ -19,6 +19,16 @@ namespace Elstep4.Tests
             public void OnDataReceivded(IEnumerable<byte> data) { foreach (byte b in data) this.Bytes.Enqueue(b); }
         }
 
+        private class Watched : ElstepDriver
+        {
+            public readonly ConcurrentDictionary<int, bool> Threads = new ConcurrentDictionary<int, bool>();
+            protected override void ReceiverThreasTask(IDeviceConnection Connection)
+            {
+                this.Threads[Thread.CurrentThread.ManagedThreadId] = true;
+                base.ReceiverThreasTask(Connection);
+            }
+        }
+
         private static bool WaitFor(Func<bool> condition)
         {
             for (int i = 0; i < 100; i++)
@@ -42,12 +52,22 @@ namespace Elstep4.Tests
         {
             using (SerialLine line = new SerialLine(true))
             {
-                ElstepDriver driver = Connect(line);
+                Watched driver = new Watched();
+                driver.PortName = line.HostPort;
+                driver.Open();
                 Assert.True(driver.IsOpen);
                 Assert.Throws<OpenException>(() => driver.Open());
                 driver.Close();
                 Assert.False(driver.IsOpen);
                 Assert.Throws<CloseException>(() => driver.Close());
+
+                // opened again at once: only the new receiver thread goes on
+                driver.Open();
+                Thread.Sleep(300);
+                driver.Threads.Clear();
+                Thread.Sleep(500);
+                driver.Close();
+                Assert.Single(driver.Threads);
             }
 
             ElstepDriver missing = new ElstepDriver();
@@ -172,6 +192,19 @@ namespace Elstep4.Tests
             data = Encoding.ASCII.GetBytes("A2:K1 5");
             new Elstep4ReadCommand(data, 0, data.Length, out used);
             Assert.Equal(0, used);
+
+            // a leftover CR before the reply, and a reply behind the offset
+            data = Encoding.ASCII.GetBytes("\rA1:S\r");
+            Assert.Equal("A1:S\r", new Elstep4ReadCommand(data, 0, data.Length, out used).ToString());
+            Assert.Equal(6, used);
+            data = Encoding.ASCII.GetBytes("A1:\rA2:S\r");
+            Assert.Equal("A2:S\r", new Elstep4ReadCommand(data, 4, data.Length, out used).ToString());
+            Assert.Equal(5, used);
+
+            // raw bytes for a registered receiver: from the offset, at most MaxCount
+            data = Encoding.ASCII.GetBytes("78\x1b" + "E");
+            Assert.Equal(new byte[] { 0x1B }, new ReadEmulator24DataCommand(data, 2, 1, out used).RecevedData);
+            Assert.Equal(1, used);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using PELBEZA.ProgramFrame.DN4;
@@ -29,7 +30,7 @@ namespace Elstep4.Tests
             public string Shown;
             public InfoHandler(string name) { this.MessageHandlerName = name; }
             public string MessageHandlerName { get; private set; }
-            public int ShowInfo(string caption, string message, params object[] args) { this.Shown = message; return DialogResultConstants.OK; }
+            public int ShowInfo(string caption, string message, params object[] args) { this.Shown = string.Format(message, args); return DialogResultConstants.OK; }
         }
 
         private class TwoSteps : BaseProgressState
@@ -74,6 +75,8 @@ namespace Elstep4.Tests
             messages.DefaultInfoMessagerHandler = "log";
             messages.ShowInfo("T", "zwei");
             Assert.Equal("zwei", second.Shown);
+            messages.ShowInfo("T", "{0} Zeilen", 3);
+            Assert.Equal("3 Zeilen", second.Shown);
         }
 
         [Fact]
@@ -99,6 +102,23 @@ namespace Elstep4.Tests
             Assert.DoesNotContain("Meldung 2<", text);
             Assert.Contains("<Message>Meldung 3</Message>", text);
             File.Delete(path);
+
+            // an item written while the worker still counts the items of a long file
+            File.WriteAllText(path, string.Concat(Enumerable.Repeat("<LogItem date=\"x\">\r\n\t<Message>alt</Message>\r\n</LogItem>\r\n", 50000)));
+            log = new LOGFile { Filename = path, MaximumLogs = 100000 };
+            log.Write("Test", "erste");
+            for (int wait = 0; wait < 500 && !File.ReadAllText(path).Contains("<Message>erste</Message>"); wait++)
+            {
+                Thread.Sleep(10);
+            }
+            log.Write("Test", "zweite");
+            for (int wait = 0; wait < 100 && !text.Contains("<Message>zweite</Message>"); wait++)
+            {
+                Thread.Sleep(50);
+                text = File.ReadAllText(path);
+            }
+            Assert.Contains("<Message>zweite</Message>", text);
+            File.Delete(path);
         }
 
         [Fact]
@@ -106,11 +126,12 @@ namespace Elstep4.Tests
         {
             TwoSteps state = new TwoSteps();
             Assert.Null(state.ActualProgressStep);
+            Assert.Equal(0f, state.ActualStatePercent);
 
             state.SetProgressStep("lesen");
             state.ActualProgressStep.AddStep(2);
             Assert.Equal(50f, state.ActualProgressStep.ActualStatePercent);
-            Assert.Equal(50f, state.ActualStatePercent);
+            Assert.Equal(25f, state.ActualStatePercent);
             state.ActualProgressStep.AddStep(10);
             Assert.Equal(4f, state.ActualProgressStep.ActualStep);
 
@@ -118,7 +139,9 @@ namespace Elstep4.Tests
             Assert.Equal("Lesen", state.ActualProgressStep.Name);
             state.ActualProgressStep.DoFinish();
             Assert.Equal("Schreiben", state.ActualProgressStep.Name);
-            // The last step at its start counts as 100 percent.
+            // The second of two steps at its start is half of the whole, at its end all of it.
+            Assert.Equal(50f, state.ActualStatePercent);
+            state.ActualProgressStep.AddStep(2);
             Assert.Equal(100f, state.ActualStatePercent);
             Assert.False(state.IsFinish);
             state.ActualProgressStep.DoFinish();

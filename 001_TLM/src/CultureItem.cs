@@ -26,9 +26,8 @@ namespace TLM
 
         public override int GetHashCode()
         {
-            // Object hashing: two equal items can still hash differently, so do not use this type
-            // as a dictionary key.
-            return base.GetHashCode();
+            // Hashes the ISO code ignoring case, as Equals compares it.
+            return this.ISO == null ? 0 : this.ISO.ToUpperInvariant().GetHashCode();
         }
 
         public override string ToString()

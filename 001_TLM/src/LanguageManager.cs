@@ -44,7 +44,12 @@ namespace TLM
                     return defaultText;
                 }
 
-                return this.LanguageDictionary[key];
+                string text;
+                if (this.LanguageDictionary != null && this.LanguageDictionary.TryGetValue(key, out text))
+                {
+                    return text;
+                }
+                return defaultText;
             }
         }
 

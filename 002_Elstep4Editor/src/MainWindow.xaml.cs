@@ -1363,16 +1363,15 @@ namespace Elstep_4_Editor
                     // GetDocumentContentTabItem both find documents through this Tag.
                     TI.Tag = id;
 
-                    // InitDocument runs before the tab is added and selected. Adding and selecting
-                    // the tab raises SelectionChanged, which looks up the id in
-                    // DocumentContentItems before the Add below has run. The lookup then throws
-                    // inside the handler and only gets logged.
+                    // InitDocument runs before the tab is added and selected. The id is registered
+                    // before the tab is added, because adding and selecting the tab raises
+                    // SelectionChanged, which looks up the id in DocumentContentItems.
                     content.InitDocument(id);
+
+                    this.DocumentContentItems.Add(id, content);
 
                     this.TabControl_Main.Items.Add(TI);
                     this.TabControl_Main.SelectedItem = TI;
-
-                    this.DocumentContentItems.Add(id, content);
                 }
                 else
                 {

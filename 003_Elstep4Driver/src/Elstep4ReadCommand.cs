@@ -53,10 +53,11 @@ namespace Elstep4.Driver
                     {
                         data.Add(b);
                         UsedCount++;
+                        // Only a CR of this reply ends it, not one before the offset or a
+                        // leftover leading one.
+                        if (b == 0x0D) ETXFound = true;
                     }
                 }
-                if (b == 0x0D) ETXFound = true;
-                    
             }
 
             // With no CR the reply is incomplete, so zero bytes are reported as used and the

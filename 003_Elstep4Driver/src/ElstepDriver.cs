@@ -174,8 +174,11 @@ namespace Elstep4.Driver
             {
                 // Receivers form a stack, so the most recently registered one gets the replies
                 // until it is unregistered and the previous one takes over.
-                if (pRegistredReceivers.Count <= 0) return null;
-                return pRegistredReceivers.Peek();
+                lock (SyncRoot)
+                {
+                    if (pRegistredReceivers.Count <= 0) return null;
+                    return pRegistredReceivers.Peek();
+                }
             }
         }
 
@@ -189,7 +192,10 @@ namespace Elstep4.Driver
         /// <param name="receiver"></param>
         public void RegisterReceiver(IDataReceiver receiver)
         {
-            pRegistredReceivers.Push(receiver);
+            lock (SyncRoot)
+            {
+                pRegistredReceivers.Push(receiver);
+            }
 
         }
 
@@ -198,9 +204,12 @@ namespace Elstep4.Driver
         /// </summary>
         public void UnregisterCurrentReceiver()
         {
-            if (pRegistredReceivers.Count > 0)
+            lock (SyncRoot)
             {
-                pRegistredReceivers.Pop();
+                if (pRegistredReceivers.Count > 0)
+                {
+                    pRegistredReceivers.Pop();
+                }
             }
 
         }
@@ -276,9 +285,10 @@ namespace Elstep4.Driver
             }
             else
             {
-                if (CurrentDataReceiver != null)
+                IDataReceiver receiver = CurrentDataReceiver;
+                if (receiver != null)
                 {
-                    CurrentDataReceiver.OnDataReceivded(cmd.RecevedData);
+                    receiver.OnDataReceivded(cmd.RecevedData);
                 }
                 else
                 {

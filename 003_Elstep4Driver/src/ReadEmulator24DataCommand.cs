@@ -27,14 +27,17 @@ namespace Elstep4.Driver
         /// <returns></returns>
         protected override byte[] Parse(IEnumerable<byte> RecevedData, int Offset, int MaxCount, out int UsedCount)
         {
-            // Takes every byte that is present with no framing, so one call consumes the whole
-            // buffer.
+            // Takes the bytes after the offset with no framing, at most MaxCount of them.
             List<byte> data = new List<byte>(MaxCount);
             UsedCount = 0;
-            // Offset and MaxCount are not applied here; the bytes are copied from the start no
-            // matter what.
             foreach (byte b in RecevedData)
             {
+                if (Offset > 0)
+                {
+                    Offset--;
+                    continue;
+                }
+                if (UsedCount >= MaxCount) break;
                 data.Add(b);
                 UsedCount++;
             }

@@ -252,7 +252,7 @@ namespace PELBEZA.ProgramFrame.DN2.DeviceDriver
             }
         }
 
-        private Thread Thread_Receiver;
+        private volatile Thread Thread_Receiver;
 
         /// <summary>
         /// Returning false, as here, means no command is ever parsed from the queue.
@@ -362,7 +362,8 @@ namespace PELBEZA.ProgramFrame.DN2.DeviceDriver
         protected virtual void OnBeforeClose()
         {
             // The receiver thread finishes its current cycle and exits; Close does not wait for
-            // it.
+            // it. A thread that is no longer Thread_Receiver also ends after a quick Open, and
+            // reports no errors from the closed connection.
             DoRun = false;
 
             Thread_Receiver = null;
@@ -596,7 +597,8 @@ namespace PELBEZA.ProgramFrame.DN2.DeviceDriver
                         {
                             // A read failure is reported and the loop continues; Count_Read stays
                             // 0, so nothing is queued.
-                            Device.OnError(new DeviceErrorEventArgs(DeviceErrorKind.ErrorReadData, ex));
+                            if (Device.Thread_Receiver == Thread.CurrentThread)
+                                Device.OnError(new DeviceErrorEventArgs(DeviceErrorKind.ErrorReadData, ex));
                         }
                         finally
                         {
@@ -628,9 +630,9 @@ namespace PELBEZA.ProgramFrame.DN2.DeviceDriver
                             CommandFond = false;
                             
                             Command = Device.CreateNewReadCommand(Device.Received_Data, out UsedBytes, null);
-                            // Unlike Read, a non-zero used count alone counts as found, so a null
-                            // Command can be passed to the event.
-                            if (UsedBytes > 0)
+                            // As in Read, a command counts as found only with used bytes and a
+                            // parsed command; used bytes are dropped either way.
+                            if (UsedBytes > 0 && Command != null)
                             {
                                 CommandFond = true;
                             }
@@ -657,11 +659,12 @@ namespace PELBEZA.ProgramFrame.DN2.DeviceDriver
 
                     Thread.Sleep(IdleReadYield);
 
-                    Weiter = Device.DoRun;
+                    Weiter = Device.DoRun && Device.Thread_Receiver == Thread.CurrentThread;
                 }
             }
             catch (Exception ex)
             {
+                if (Device.Thread_Receiver != Thread.CurrentThread) return;
                 Device.OnError(new DeviceErrorEventArgs(DeviceErrorKind.Unknown, ex));
                 try
                 {

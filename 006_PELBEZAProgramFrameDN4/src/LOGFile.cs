@@ -57,10 +57,9 @@ namespace PELBEZA.ProgramFrame.DN4
         TQueue<LogItem> toProcess;
         volatile bool running;
         /// <summary>
-        /// "hh" is the 12-hour clock with no AM/PM marker, so 01:00 and 13:00 are written the same
-        /// way.
+        /// "HH" is the 24-hour clock, so 01:00 and 13:00 are told apart.
         /// </summary>
-        String dataFormat = "yyyy-MM-dd hh:mm:ss";
+        String dataFormat = "yyyy-MM-dd HH:mm:ss";
         String filename = String.Empty;
         int maximumLogs = 250;
         Thread thread_task;
@@ -116,12 +115,13 @@ namespace PELBEZA.ProgramFrame.DN4
         /// <summary>
         /// Worker loop that appends queued items and keeps going until the queue has been empty for
         /// the 50 ms since the worker started, then trims the file. All errors are swallowed, and
-        /// running is cleared in every case.
+        /// running is cleared in every case; items written meanwhile start a new worker.
         /// </summary>
         private static void run(object args)
         {
 
             LOGFile owner = (LOGFile)args;
+            bool written = false;
             try
             {
                 owner.running = true;
@@ -150,21 +150,21 @@ namespace PELBEZA.ProgramFrame.DN4
                             if (!item.Category.Equals(String.Empty))
                             {
                                 sw.Write(CategoryOpenTag);
-                                sw.Write(item.Category);
+                                sw.Write(System.Security.SecurityElement.Escape(item.Category));
                                 sw.Write(CategoryCloseTag);
                             }
 
                             if (!item.Message.Equals(String.Empty))
                             {
                                 sw.Write(MessageOpenTag);
-                                sw.Write(item.Message);
+                                sw.Write(System.Security.SecurityElement.Escape(item.Message));
                                 sw.Write(MessageCloseTag);
                             }
 
                             if (item.Exception != null)
                             {
                                 sw.Write(ExceptionOpenTag);
-                                sw.Write(item.Exception.ToString());
+                                sw.Write(System.Security.SecurityElement.Escape(item.Exception.ToString()));
                                 sw.Write(ExceptionCloseTag);
                             }
 
@@ -177,6 +177,7 @@ namespace PELBEZA.ProgramFrame.DN4
                     sw.Close();
 
                 }
+                written = true;
 
 
                 int totalLogCount = getLogCount(owner);
@@ -197,6 +198,8 @@ namespace PELBEZA.ProgramFrame.DN4
             finally
             {
                 owner.running = false;
+                if (written && owner.toProcess.Count != 0)
+                    owner.doProcess();
             }
            
         }
@@ -323,16 +326,19 @@ namespace PELBEZA.ProgramFrame.DN4
             this.doProcess();
         }
         /// <summary>
-        /// Running is set here before the thread starts, so a second call before the thread runs
-        /// does not start another worker.
+        /// Running is set here, under the queue's lock, before the thread starts, so a second call
+        /// before the thread runs does not start another worker.
         /// </summary>
         private void doProcess()
         {
-            if (!running)
+            lock (this.toProcess.SyncRoot)
             {
-                running = true;
-                thread_task = new Thread(new ParameterizedThreadStart(LOGFile.run));
-                thread_task.Start(this);
+                if (!running)
+                {
+                    running = true;
+                    thread_task = new Thread(new ParameterizedThreadStart(LOGFile.run));
+                    thread_task.Start(this);
+                }
             }
         }      
     }

@@ -15,14 +15,14 @@ namespace TLM.Data
         /// </summary>
         private const string Regex_Pattern_KeyValue = @"(?<Key>\w+)\s*=\s*(?<Value>.*)\s*";
         /// <summary>
-        /// Matches "iso-XX = Name" entries naming other available languages; ISO keeps any spaces
-        /// before '='.
+        /// Matches "iso-XX = Name" entries naming other available languages; spaces before '='
+        /// are not part of ISO.
         /// </summary>
-        private const string Regex_Pattern_CulturText = @"(iso-(?<ISO>.+)?\s*)=\s*(?<Text>.*)\s*";
+        private const string Regex_Pattern_CulturText = @"(iso-(?<ISO>.+?)?\s*)=\s*(?<Text>.*)\s*";
         /// <summary>
-        /// Case-sensitive in Read, so only a lowercase "iso=" line sets the file's own culture.
+        /// Read ignores case and spaces before '=', as LanguageISO does.
         /// </summary>
-        private const string Regex_Pattern_Cultur = @"iso=\s*(?<ISO>.*)\s*";
+        private const string Regex_Pattern_Cultur = @"^iso\s*=\s*(?<ISO>.*)\s*";
 
         private StreamReader textReader;
 
@@ -143,7 +143,7 @@ namespace TLM.Data
                     {
                         // Only looked for until found, so a second "iso=" line is treated as an
                         // ordinary entry.
-                        match = Regex.Match(line, Regex_Pattern_Cultur);
+                        match = Regex.Match(line, Regex_Pattern_Cultur, RegexOptions.IgnoreCase);
                         if (match.Success)
                         {
                             cultureIso = match.Groups["ISO"].Value;
@@ -226,7 +226,7 @@ namespace TLM.Data
                     // iso= XX handelt. 
                     if (string.IsNullOrEmpty(cultureIso))
                     {
-                        match = Regex.Match(line, Regex_Pattern_Cultur);
+                        match = Regex.Match(line, Regex_Pattern_Cultur, RegexOptions.IgnoreCase);
                         if (match.Success)
                         {
                             cultureIso = match.Groups["ISO"].Value;

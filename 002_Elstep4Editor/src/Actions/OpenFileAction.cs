@@ -249,15 +249,15 @@ namespace Elstep_4_Editor.Actions
       }
       // The row count is rounded up to a fixed size: 1000, 500, 150 or 50. Example: 151 keys give
       // 500 rows; more than 1000 keys are cut to 1000.
-      if (list.Length >= 1000)
+      if (list.Length > 500)
       {
         ((ProgramFrame.UserOptions)ProgramGlobals.UserOptions).NCProgramRowCount = 1000;
       }
-      else if (list.Length >= 500)
+      else if (list.Length > 150)
       {
         ((ProgramFrame.UserOptions)ProgramGlobals.UserOptions).NCProgramRowCount = 500;
       }
-      else if (list.Length >= 150)
+      else if (list.Length > 50)
       {
         ((ProgramFrame.UserOptions)ProgramGlobals.UserOptions).NCProgramRowCount = 150;
       }

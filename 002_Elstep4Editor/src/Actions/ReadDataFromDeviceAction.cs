@@ -53,7 +53,7 @@ namespace Elstep_4_Editor.Actions
             }
             catch (Exception ex)
             {
-                ProgramGlobals.UserMessages.ShowSystemError("ShowTerminal", ex, "Fehler beim anzeigen des Terminal Fensters.");
+                ProgramGlobals.UserMessages.ShowSystemError("ReadDataFromDevice", ex, "Fehler beim Lesen der Daten vom Gerät.");
             }
 
             // Returns null if setup threw before the result was created.
@@ -71,14 +71,15 @@ namespace Elstep_4_Editor.Actions
 
         private void StartThread(ReadDataFromDeviceActionResult thread_result)
         {
-            // Guards against a second start while isRunning is set; nothing shown ever sets it to
-            // true.
+            // Guards against a second start while a read is still running; Run clears isRunning
+            // when it ends.
             if (isRunning == true)
             {
                 throw new Exception("Der Prozess zum laden der Daten wird bereits ausgeführt.");
             }
 
             doNotStop = true;
+            isRunning = true;
 
             thread = new Thread(Run);
             thread.Start(thread_result);
@@ -219,9 +220,9 @@ namespace Elstep_4_Editor.Actions
                                     item.ChannelNumber = rowNumber;
                                     rowNumber++;
 
-                                    // A single-value row passes this check but leaves empty text,
-                                    // since values are only taken from index 2 on.
-                                    if (wertf == null || wertf.Length == 0)
+                                    // Values are taken from index 2 on, so a row with fewer than
+                                    // three values gets the template's default text.
+                                    if (wertf == null || wertf.Length < 3)
                                     {
                                         item.Mask = itemTemplate.Mask;
                                         item.ChannelData = itemTemplate.DefaultText;
@@ -283,6 +284,7 @@ namespace Elstep_4_Editor.Actions
                 // The result is finished and the end event raised on every path, including errors.
                 if(args != null && args.Source is ReadDataFromDeviceAction)
                 {
+                    ((ReadDataFromDeviceAction)args.Source).isRunning = false;
                     args.SetFinish(actionSuccessful, actionResult);
                     ((ReadDataFromDeviceAction)args.Source).OnEndExecute(new ActionEndEventArgs(args.Source, args));
                 }

@@ -104,6 +104,7 @@ namespace Elstep_4_Editor.Actions
                             //列宽保存
                             SaveGridColumnWidth(iniWriter);
 
+                            Success = true;
                         }
                         else if (string.Compare(SelectedFilter, "*.nc", true) == 0)
                         {
@@ -128,6 +129,8 @@ namespace Elstep_4_Editor.Actions
 
                             //列宽保存
                             SaveGridColumnWidth(iniWriter);
+
+                            Success = true;
                         }
 
                     }

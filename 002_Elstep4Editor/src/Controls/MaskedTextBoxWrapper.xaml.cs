@@ -87,9 +87,9 @@ namespace Elstep_4_Editor.Controls
             // Setzt die Maske des MaskedTextBox-Steuerelements
             c.LocalMaskedTextBox.Mask = (string)e.NewValue;
 
-            if (!c.LocalMaskedTextBox.Text.Equals(c.LocalMaskedTextBox.Text))
+            if (!c.LocalMaskedTextBox.Text.Equals(c.Text))
             {
-                c.LocalMaskedTextBox.Text = c.LocalMaskedTextBox.Text;
+                c.LocalMaskedTextBox.Text = c.Text;
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 namespace Elstep_4_Editor.DataSources
@@ -43,8 +44,8 @@ namespace Elstep_4_Editor.DataSources
           // Groups with other than three slash-separated numbers are skipped silently.
           if (splist != null && splist.Length == 3)
           {
-            // Numbers are parsed with the current culture.
-            list.Add(new TemplateValueItem(Convert.ToDouble(splist[0]), Convert.ToDouble(splist[1]), Convert.ToDouble(splist[2])));
+            // Numbers are written with a decimal point, whatever the user's culture.
+            list.Add(new TemplateValueItem(Convert.ToDouble(splist[0], CultureInfo.InvariantCulture), Convert.ToDouble(splist[1], CultureInfo.InvariantCulture), Convert.ToDouble(splist[2], CultureInfo.InvariantCulture)));
           }
         }
         Parameters = list.ToArray();

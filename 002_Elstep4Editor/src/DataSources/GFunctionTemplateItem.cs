@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 
@@ -90,7 +91,7 @@ namespace Elstep_4_Editor.DataSources
             if (paramvals != null && paramvals.Length == 3)
             {
               paramList.Add(
-                new TemplateValueItem(Convert.ToDouble(paramvals[0]), Convert.ToDouble(paramvals[1]), Convert.ToDouble(paramvals[2])));
+                new TemplateValueItem(Convert.ToDouble(paramvals[0], CultureInfo.InvariantCulture), Convert.ToDouble(paramvals[1], CultureInfo.InvariantCulture), Convert.ToDouble(paramvals[2], CultureInfo.InvariantCulture)));
             }
           }
           this.Parameters = paramList.ToArray();

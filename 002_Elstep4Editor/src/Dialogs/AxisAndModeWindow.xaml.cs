@@ -150,12 +150,12 @@ namespace Elstep_4_Editor.Dialogs
 
         ProgramGlobals.UserOptions.Save();
 
-        // Any exception leaves the dialog open with no message.
+        // Any exception leaves the dialog open and shows a system error.
         this.DialogResult = true;
       }
-      catch (Exception)
+      catch (Exception ex)
       {
-
+        ProgramGlobals.UserMessages.ShowSystemError("AxisAndModeWindow.Button_OK_Click", ex, "Fehler beim Übernehmen der Achse und der Betriebsart.");
       }
     }
 

@@ -110,11 +110,14 @@ namespace Elstep_4_Editor.Dialogs
 
       if (this.ComboBox_NCRowCount.SelectedIndex == -1)
         throw new UserException(ProgramGlobals.Translate["ErrMsg_NoNCRowCount"]);
+
+      if (this.SelectedCulture == null)
+        throw new UserException(ProgramGlobals.Translate["ErrMsg_NoLanguageSelected"]);
     }
 
     /// <summary>
-    /// Runs only after InputValidation has passed; SelectedCulture is not checked there, so it must
-    /// already be set.
+    /// Runs only after InputValidation has passed, so a port, a row count and a language are
+    /// selected.
     /// </summary>
     protected virtual void UseChangings()
     {

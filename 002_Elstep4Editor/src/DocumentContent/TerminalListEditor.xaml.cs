@@ -80,7 +80,7 @@ namespace Elstep_4_Editor.DocumentContent
         Button btn = (Button)sender;
         TerminalListItem tlItem = (TerminalListItem)btn.Tag;
 
-        // Empty rows and a closed device send nothing; any failure is swallowed silently.
+        // Empty rows and a closed device send nothing; a failure is shown as a system error.
         if (!String.IsNullOrEmpty(tlItem.Data))
         {
           if (Elstep4Globals.Device.IsOpen)
@@ -90,9 +90,9 @@ namespace Elstep_4_Editor.DocumentContent
           }
         }
       }
-      catch (Exception)
+      catch (Exception ex)
       {
-
+        ProgramGlobals.UserMessages.ShowSystemError("TerminalListEditor.Button_Column_Number_Click", ex, "Fehler beim senden des Befehls.");
       }
     }
     #endregion

@@ -218,7 +218,7 @@ namespace Elstep_4_Editor.NotifyProperty
                                 Display_Esc_Col = 1;
                                 Display_Esc = true;
                             }
-                            else
+                            else if (Display_Esc_Col == 1)
                             {
                                 Display_Esc_Col = Convert.ToInt32(wert);
                                 // Row and column bytes carry an offset of 32. For example, bytes

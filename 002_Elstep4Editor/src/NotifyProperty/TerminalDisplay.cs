@@ -227,7 +227,7 @@ namespace Elstep_4_Editor.NotifyProperty
                 Display_Esc_Col = 1;
                 Display_Esc = true;
               }
-              else
+              else if (Display_Esc_Col == 1)
               {
                 Display_Esc_Col = Convert.ToInt32(b);
                 GotoRC(Display_Esc_Row - 32 + 1, Display_Esc_Col - 32 + 1);
@@ -342,14 +342,14 @@ namespace Elstep_4_Editor.NotifyProperty
       {
         int row;
         int col;
-        // memory position in 2d array
-        row = Display_Pos / ColumnCount;
-        col = Display_Pos % ColumnCount;
         // scroll
         while (pDisplay_Pos > MemTextSize - 2)
         {
           Scroll();
         }
+        // memory position in 2d array, after scrolling
+        row = Display_Pos / ColumnCount;
+        col = Display_Pos % ColumnCount;
         // write to memory
         this[col, row] = c;
       }

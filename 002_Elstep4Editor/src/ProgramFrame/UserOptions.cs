@@ -117,6 +117,7 @@ namespace Elstep_4_Editor.ProgramFrame
         {
           this.RecentFiles = (string[])options.RecentFiles.Clone();
         }
+        this.RecentFileCount = options.RecentFileCount;
         this.NCProgramRowCount = options.NCProgramRowCount;
         this.ControlMode = options.ControlMode;
         this.SelectedPortName = options.SelectedPortName;

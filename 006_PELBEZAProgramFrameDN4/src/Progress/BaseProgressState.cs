@@ -34,9 +34,8 @@ namespace PELBEZA.ProgramFrame.DN4.Progress
 
         /// <summary>
         /// Overall percentage from the step index plus the current step's fraction. For example,
-        /// with 5 steps the maximum is 4, so at index 2 with the step at 50% the value is
-        /// 25*(2+0.5)=62.5. Before any step begins the maximum is -1, which makes the value
-        /// negative.
+        /// with 5 steps at index 2 with the step at 50% the value is 20*(2+0.5)=50. Before any
+        /// step begins the value is 0.
         /// </summary>
         public float ActualStatePercent
         {
@@ -45,11 +44,11 @@ namespace PELBEZA.ProgramFrame.DN4.Progress
                 float ret;
                 if (this.ActualProgressStep != null)
                 {
-                    ret= (100f / this.ProgressStepMaximum) * (this.ActualProgressStepNumber + (this.ActualProgressStep.ActualStatePercent/100f));
+                    ret= (100f / this.ProgressStepItems.Length) * (this.ActualProgressStepNumber + (this.ActualProgressStep.ActualStatePercent/100f));
                 }
                 else
                 {
-                    ret= (100f / this.ProgressStepMaximum) * this.ActualProgressStepNumber;
+                    ret= 0f;
                 }
                 return ret;
                 
@@ -66,8 +65,7 @@ namespace PELBEZA.ProgramFrame.DN4.Progress
         }
 
         /// <summary>
-        /// Returns -1 while no valid step is current, and otherwise the last index, so that the
-        /// final step counts as 100%.
+        /// Returns -1 while no valid step is current, and otherwise the last index.
         /// </summary>
         public float ProgressStepMaximum
         {

@@ -184,7 +184,7 @@ namespace PELBEZA.ProgramFrame.DN4.UserMessages
             {
                 throw new NotSupportedException();
             }
-            return pRegisteredInfoMsg[DefaultInfoMessagerHandler].ShowInfo(caption, message);
+            return pRegisteredInfoMsg[DefaultInfoMessagerHandler].ShowInfo(caption, message, args);
         }
 
         #endregion

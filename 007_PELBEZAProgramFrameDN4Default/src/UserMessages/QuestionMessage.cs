@@ -125,9 +125,8 @@ namespace PELBEZA.ProgramFrame.DN4.Default.UserMessages {
       //Format message
       string finalMessage;
       if ((parameter != null) && (parameter.Length > 0)) {
-        // Formatting is applied after the lookup inside the called overload, so the translation
-        // key is the already formatted text, not the raw template.
-        finalMessage = string.Format(message, parameter);
+        // The key is translated first and the translated text is formatted.
+        finalMessage = string.Format(ProgramGlobals.Translate.LanguageDictionary.ContainsKey(message) ? ProgramGlobals.Translate[message] : message, parameter);
       }
       else {
         finalMessage = message;

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using PELBEZA.ProgramFrame.DN4.UserMessages;
 using System.Windows;
 
@@ -100,8 +101,9 @@ namespace PELBEZA.ProgramFrame.DN4.Default.UserMessages {
 
       //Message
       string messageText;
-      // The untranslated message is looked up as a key, then formatted with args only when at
-      // least one is given, so a text with braces and no args is shown as is.
+      // The untranslated message is looked up as a key, then formatted only when at least one arg
+      // is given, so a text with braces and no args is shown as is. ex.Message is item 0 and the
+      // args follow it.
       if (ProgramGlobals.Translate.LanguageDictionary.ContainsKey(message)) {
         messageText = ProgramGlobals.Translate[message];
       }
@@ -110,7 +112,7 @@ namespace PELBEZA.ProgramFrame.DN4.Default.UserMessages {
       }
 
       if ((args != null) && (args.Length > 0)) {
-        messageText = string.Format(messageText, args);
+        messageText = string.Format(messageText, new object[] { ex.Message }.Concat(args).ToArray());
       }
 
       wind = new MessageBoxWindow();
@@ -175,7 +177,7 @@ namespace PELBEZA.ProgramFrame.DN4.Default.UserMessages {
       }
 
       if ((args != null) && (args.Length > 0)) {
-        messageText = string.Format(messageText, args);
+        messageText = string.Format(messageText, new object[] { ex.Message }.Concat(args).ToArray());
       }
 
       wind = new MessageBoxWindow();
