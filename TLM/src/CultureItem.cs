@@ -5,10 +5,10 @@ namespace TLM
     /// </summary>
     public class CultureItem
     {
-        public CultureItem(string name, string iSO)
+        public CultureItem(string name, string iso)
         {
             this.Name = name;
-            this.ISO = iSO;
+            this.ISO = iso;
         }
 
         public string Name { get; private set; }

@@ -54,7 +54,7 @@ namespace TLM.Data
             get
             {
                 string iso = string.Empty;
-                bool isisoFound = false;
+                bool isoFound = false;
 
                 if (!this.IsOpen)
                 {
@@ -67,7 +67,7 @@ namespace TLM.Data
                     // mix old and new text; this relies on being called once per fresh reader.
                     if (this.textReader.BaseStream.CanSeek) this.textReader.BaseStream.Seek(0, SeekOrigin.Begin);
                     
-                    while (!this.textReader.EndOfStream && !isisoFound) 
+                    while (!this.textReader.EndOfStream && !isoFound) 
                     {
                         string line = this.textReader.ReadLine().Trim();
                         // Blank lines and lines beginning with '#' are comments and are skipped.
@@ -78,14 +78,14 @@ namespace TLM.Data
                             {
                                 if (string.Compare(match.Groups["Key"].Value, "ISO", true) == 0)
                                 {
-                                    isisoFound = true;
+                                    isoFound = true;
                                     iso = match.Groups["Value"].Value;
                                 }
                             }
                         }
                     }
 
-                    if (!isisoFound)
+                    if (!isoFound)
                     {
                         return string.Empty;
                     }
