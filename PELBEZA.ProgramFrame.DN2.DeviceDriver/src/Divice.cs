@@ -532,10 +532,6 @@ namespace PELBEZA.ProgramFrame.DN2.DeviceDriver
             ReadDeviceCommand result = null;
             try
             {
-                int CyceleWait = CycleWaitTime;
-
-
-
                 // The mode is switched before the buffer is cleared and the command is sent, so
                 // the receiver thread cannot take the reply meanwhile.
                 ReceiveMode = ReceiveMode_ReadAndWrite;
@@ -564,14 +560,14 @@ namespace PELBEZA.ProgramFrame.DN2.DeviceDriver
 
 
             byte[] puffer = new byte[2048];
-            int IdleReadYield;
+            int ReceiverCycleWait;
             try
             {
                 Device = (Divice)args;
                 IDeviceConnection Connection = Device.Connection;
 
 
-                IdleReadYield = Device.ReceiverThreadCycleWaitTime;
+                ReceiverCycleWait = Device.ReceiverThreadCycleWaitTime;
 
                 Weiter = true;
                 while (Weiter)
@@ -657,7 +653,7 @@ namespace PELBEZA.ProgramFrame.DN2.DeviceDriver
                     // Thread Task
                     Device.ReceiverThreasTask(Connection);
 
-                    Thread.Sleep(IdleReadYield);
+                    Thread.Sleep(ReceiverCycleWait);
 
                     Weiter = Device.DoRun && Device.Thread_Receiver == Thread.CurrentThread;
                 }

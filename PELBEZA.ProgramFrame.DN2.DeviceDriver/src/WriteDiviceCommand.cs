@@ -20,8 +20,6 @@ namespace PELBEZA.ProgramFrame.DN2.DeviceDriver
             CommandDataValidation(Data, Encoding);
 
             CommandData = Parse(Data, Encoding);
-
-            this.CommandData = CommandData;
         }
         public byte[] CommandData
         {
