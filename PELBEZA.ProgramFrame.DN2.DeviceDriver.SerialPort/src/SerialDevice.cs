@@ -14,29 +14,29 @@ namespace PELBEZA.ProgramFrame.DN2.DeviceDriver.SerialPort
         }
 
         /// <summary>
-        /// The cast throws InvalidCastException if Connection is not a SerialDeviceConnection. The
+        /// Connection throws InvalidCastException if it is not a SerialDeviceConnection. The
         /// connection made in CreateNewConnection meets this.
         /// </summary>
         public int ReadTimeout
         {
             get
             {
-                return ((SerialDeviceConnection)Connection).ReadTimeout;
+                return Connection.ReadTimeout;
             }
             set
             {
-                ((SerialDeviceConnection)Connection).ReadTimeout = value;
+                Connection.ReadTimeout = value;
             }
         }
         public int WriteTimeout
         {
             get
             {
-                return ((SerialDeviceConnection)Connection).WriteTimeout;
+                return Connection.WriteTimeout;
             }
             set
             {
-                ((SerialDeviceConnection)Connection).WriteTimeout = value;
+                Connection.WriteTimeout = value;
             }
         }
 
