@@ -55,7 +55,7 @@ namespace Elstep4.Driver
                         UsedCount++;
                         // Only a CR of this reply ends it, not one before the offset or a
                         // leftover leading one.
-                        if (b == 0x0D) ETXFound = true;
+                        if (b == ElstepDriver.Command_ETX) ETXFound = true;
                     }
                 }
             }

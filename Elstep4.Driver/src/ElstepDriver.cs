@@ -304,7 +304,7 @@ namespace Elstep4.Driver
         {
             // Base delay unit in milliseconds; the unit needs pauses of 200 or 500 ms between key
             // codes or it misses keys.
-            int a = 100;
+            int baseDelay = 100;
 
             switch(ControlMode)
             {
@@ -313,47 +313,47 @@ namespace Elstep4.Driver
                     // and pauses must stay as they are, since each byte is a key press on the
                     // unit's menu.
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x9B})); //ESC oder 1B
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x30})); //SPACE
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x31})); //F3
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x0D, 0x1B})); //ENTER Dann ESC
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[] { 0x1B })); //ESC
-                    System.Threading.Thread.Sleep(2 * a);
+                    System.Threading.Thread.Sleep(2 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x31})); //B
-                    System.Threading.Thread.Sleep(2 * a);
+                    System.Threading.Thread.Sleep(2 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x35})); //T
-                    System.Threading.Thread.Sleep(2 * a);
+                    System.Threading.Thread.Sleep(2 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x31})); //B
-                    System.Threading.Thread.Sleep(2 * a);
+                    System.Threading.Thread.Sleep(2 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x32})); //R
-                    System.Threading.Thread.Sleep(2 * a);
+                    System.Threading.Thread.Sleep(2 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x39})); //N
-                    System.Threading.Thread.Sleep(2 * a);
+                    System.Threading.Thread.Sleep(2 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x31})); //L
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x46})); //F
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x30})); //H
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x31})); //L
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x0D, 0x1B})); //Enter dann ESC
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x0D, 0x1B})); //Enter dann ESC
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x9B})); //ESC oder 1B  
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x30})); //SPACE
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x31})); //F3
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[] { 0x0D, 0x1B })); //ENTER Dann ESC
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[] { 0x0D, 0x1B })); //ENTER Dann ESC
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
 
                     // The menu echoes and screens produced by the key presses are dropped so they
                     // are not parsed as command replies later.
@@ -362,49 +362,49 @@ namespace Elstep4.Driver
 
                 case ElstepControlMode.Channels:
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x9B})); //ESC oder 1B
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x30})); //SPACE
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x31})); //F3
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x0D, 0x1B})); //ENTER Dann ESC
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x1B})); //ESC 
-                    System.Threading.Thread.Sleep(2 * a);
+                    System.Threading.Thread.Sleep(2 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x31})); //B
-                    System.Threading.Thread.Sleep(2 * a);
+                    System.Threading.Thread.Sleep(2 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x35})); //T
-                    System.Threading.Thread.Sleep(2 * a);
+                    System.Threading.Thread.Sleep(2 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x31})); //B
-                    System.Threading.Thread.Sleep(2 * a);
+                    System.Threading.Thread.Sleep(2 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x32})); //R
-                    System.Threading.Thread.Sleep(2 * a);
+                    System.Threading.Thread.Sleep(2 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x39})); //N
-                    System.Threading.Thread.Sleep(2 * a);
+                    System.Threading.Thread.Sleep(2 * baseDelay);
                     // This byte is the only difference from the program-mode sequence and is what
                     // selects channel mode.
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x30})); //L
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x46})); //F
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x30})); //H
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x31})); //L
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x0D, 0x1B})); //Enter dann ESC
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x0D, 0x1B})); //Enter dann ESC
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x9B})); //ESC oder 1B  
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x30})); //SPACE
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[]{0x31})); //F3
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[] { 0x0D, 0x1B })); //ENTER Dann ESC
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
                     Write(new Elstep4StreamWriteCommand(new byte[] { 0x0D, 0x1B })); //ENTER Dann ESC
-                    System.Threading.Thread.Sleep(5 * a);
+                    System.Threading.Thread.Sleep(5 * baseDelay);
 
                     DiscardreceiveBuffer();
 
