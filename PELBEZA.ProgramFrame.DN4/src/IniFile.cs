@@ -85,14 +85,14 @@ namespace PELBEZA.ProgramFrame.DN4
         /// </summary>
         public String[] GetKeys(String section, int MaxLength)
         {
-            byte[] b1 = new byte[Math.Max(MaxLength, 0)];
-            GetPrivateProfileSection(section, b1, b1.Length, path);
-            String erg = Encoding.ASCII.GetString(b1);
+            byte[] buffer = new byte[Math.Max(MaxLength, 0)];
+            GetPrivateProfileSection(section, buffer, buffer.Length, path);
+            String erg = Encoding.ASCII.GetString(buffer);
             // Trailing NULs left over from the buffer are trimmed first, so they do not produce
             // empty entries.
-            String[] tmp =erg.Trim(new char[] { '\0' }).Split(new char[] { Convert.ToChar(0) });
+            String[] entries =erg.Trim(new char[] { '\0' }).Split(new char[] { Convert.ToChar(0) });
             List<String> lReturn = new List<string>();
-            foreach (String r in tmp)
+            foreach (String r in entries)
             {
                 int pos = r.IndexOf("=");
                 // Entries without '=' are skipped.

@@ -59,7 +59,7 @@ namespace PELBEZA.ProgramFrame.DN4
         /// <summary>
         /// "HH" is the 24-hour clock, so 01:00 and 13:00 are told apart.
         /// </summary>
-        String dataFormat = "yyyy-MM-dd HH:mm:ss";
+        String dateFormat = "yyyy-MM-dd HH:mm:ss";
         String filename = String.Empty;
         int maximumLogs = 250;
         Thread thread_task;
@@ -141,7 +141,7 @@ namespace PELBEZA.ProgramFrame.DN4
 
                         if (item != null)
                         {
-                            sw.Write(String.Format(LogItemOpenTag, item.LogTime.ToString(owner.dataFormat)));
+                            sw.Write(String.Format(LogItemOpenTag, item.LogTime.ToString(owner.dateFormat)));
 
                             sw.Write(String.Format(VersionTag, owner.SoftwareVersion, owner.HardwareVersion));
 
@@ -187,8 +187,8 @@ namespace PELBEZA.ProgramFrame.DN4
                 // 450.
                 if (totalLogCount > owner.maximumLogs)
                 {
-                    int deleteRemovOFService = (int)(((float)owner.maximumLogs / 100) * 10);
-                    removeLogItems(owner, totalLogCount - owner.maximumLogs + deleteRemovOFService);
+                    int extraRemoveCount = (int)(((float)owner.maximumLogs / 100) * 10);
+                    removeLogItems(owner, totalLogCount - owner.maximumLogs + extraRemoveCount);
                 }
 
             }
@@ -238,7 +238,7 @@ namespace PELBEZA.ProgramFrame.DN4
             {
                 try
                 {
-                    MatchCollection matches = Regex.Matches(logFileContent, LogItemPattern, RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                    MatchCollection matches = Regex.Matches(logFileContent, LogItemPattern, LogRegexOptions);
 
                     result = matches.Count;
                 }
@@ -258,7 +258,7 @@ namespace PELBEZA.ProgramFrame.DN4
             String logFileContent = getLogFileContents(owner);
             try
             {
-                MatchCollection matches = Regex.Matches(logFileContent, LogItemPattern, RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                MatchCollection matches = Regex.Matches(logFileContent, LogItemPattern, LogRegexOptions);
                 if (File.Exists(owner.filename))
                     File.Delete(owner.filename);
 

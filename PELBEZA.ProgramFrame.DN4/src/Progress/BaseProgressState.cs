@@ -59,8 +59,7 @@ namespace PELBEZA.ProgramFrame.DN4.Progress
         {
             get 
             {
-                float ret = this.ProgressStepItems_Index;
-                return ret;
+                return this.ProgressStepItems_Index;
             }
         }
 
@@ -87,8 +86,7 @@ namespace PELBEZA.ProgramFrame.DN4.Progress
         {
             get
             {
-                string ret = pInfoMessage;
-                return ret;
+                return pInfoMessage;
             }
         }
 
