@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Annotations;
 using System.Collections.Generic;
+using PELBEZA.ProgramFrame.DN4.Default.UserMessages;
 
 namespace PELBEZA.ProgramFrame.DN4.Default
 {
@@ -18,10 +19,9 @@ namespace PELBEZA.ProgramFrame.DN4.Default
         /// </summary>
         private int userResult;
         /// <summary>
-        /// A bit mask of visible buttons: 0x01 OK, 0x02 Cancel, 0x04 Yes, 0x08 No, 0x10 Repeat,
-        /// 0x20 Ignore.
+        /// A bit mask of the visible buttons, made of UserMessageButtons values.
         /// </summary>
-        private int buttons = 0x01;
+        private int buttons = UserMessageButtons.OK;
         private double defaultCheckRowHeight = 30;
         private Dictionary<int, Button> buttonList = new Dictionary<int, Button>();
 
@@ -134,7 +134,7 @@ namespace PELBEZA.ProgramFrame.DN4.Default
             button.Click += new RoutedEventHandler(this.buttonOk_Click);
             // The dictionary key must match the bit tested in RefreshButtons. A duplicate key
             // would make Add throw.
-            this.buttonList.Add(0x01, button);
+            this.buttonList.Add(UserMessageButtons.OK, button);
 
             // CANCEL
             button = new Button();
@@ -142,7 +142,7 @@ namespace PELBEZA.ProgramFrame.DN4.Default
             button.Width = buttonDefaultWith;
             button.Margin = new Thickness(4, 0, 4, 0);
             button.Click += new RoutedEventHandler(this.buttonCancel_Click);
-            this.buttonList.Add(0x02, button);
+            this.buttonList.Add(UserMessageButtons.Cancel, button);
             
             // YES
             button = new Button();
@@ -150,7 +150,7 @@ namespace PELBEZA.ProgramFrame.DN4.Default
             button.Width = buttonDefaultWith;
             button.Margin = new Thickness(4, 0, 4, 0);
             button.Click += new RoutedEventHandler(this.buttonYes_Click);
-            this.buttonList.Add(0x04, button);
+            this.buttonList.Add(UserMessageButtons.Yes, button);
 
             // NO
             button = new Button();
@@ -158,7 +158,7 @@ namespace PELBEZA.ProgramFrame.DN4.Default
             button.Width = buttonDefaultWith;
             button.Margin = new Thickness(4, 0, 4, 0);
             button.Click += new RoutedEventHandler(this.buttonNo_Click);
-            this.buttonList.Add(0x08, button);
+            this.buttonList.Add(UserMessageButtons.No, button);
 
             // REPEAT
             button = new Button();
@@ -166,7 +166,7 @@ namespace PELBEZA.ProgramFrame.DN4.Default
             button.Width = buttonDefaultWith;
             button.Margin = new Thickness(4, 0, 4, 0);
             button.Click += new RoutedEventHandler(this.buttonRepeat_Click);
-            this.buttonList.Add(0x10, button);
+            this.buttonList.Add(UserMessageButtons.Repeat, button);
 
             // IGNORE
             button = new Button();
@@ -174,7 +174,7 @@ namespace PELBEZA.ProgramFrame.DN4.Default
             button.Width = buttonDefaultWith;
             button.Margin = new Thickness(4, 0, 4, 0);
             button.Click += new RoutedEventHandler(this.buttonIgnore_Click);
-            this.buttonList.Add(0x20, button);
+            this.buttonList.Add(UserMessageButtons.Ignore, button);
         }
 
         /// <summary>
@@ -186,23 +186,23 @@ namespace PELBEZA.ProgramFrame.DN4.Default
             // Clearing first keeps each button in the panel only once when the mask is set again.
             this.stackPanelButtons.Children.Clear();
 
-            if ((this.buttons & 0x10) == 0x10)
-                this.stackPanelButtons.Children.Add(this.buttonList[0x10]);
+            if ((this.buttons & UserMessageButtons.Repeat) == UserMessageButtons.Repeat)
+                this.stackPanelButtons.Children.Add(this.buttonList[UserMessageButtons.Repeat]);
 
-            if ((this.buttons & 0x20) == 0x20)
-                this.stackPanelButtons.Children.Add(this.buttonList[0x20]);
+            if ((this.buttons & UserMessageButtons.Ignore) == UserMessageButtons.Ignore)
+                this.stackPanelButtons.Children.Add(this.buttonList[UserMessageButtons.Ignore]);
 
-            if ((this.buttons & 0x01) == 0x01)
-                this.stackPanelButtons.Children.Add(this.buttonList[0x01]);
+            if ((this.buttons & UserMessageButtons.OK) == UserMessageButtons.OK)
+                this.stackPanelButtons.Children.Add(this.buttonList[UserMessageButtons.OK]);
 
-            if ((this.buttons & 0x04) == 0x04)
-                this.stackPanelButtons.Children.Add(this.buttonList[0x04]);
+            if ((this.buttons & UserMessageButtons.Yes) == UserMessageButtons.Yes)
+                this.stackPanelButtons.Children.Add(this.buttonList[UserMessageButtons.Yes]);
             
-            if ((this.buttons & 0x08) == 0x08)
-                this.stackPanelButtons.Children.Add(this.buttonList[0x08]);
+            if ((this.buttons & UserMessageButtons.No) == UserMessageButtons.No)
+                this.stackPanelButtons.Children.Add(this.buttonList[UserMessageButtons.No]);
 
-            if ((this.buttons & 0x02) == 0x02)
-                this.stackPanelButtons.Children.Add(this.buttonList[0x02]);
+            if ((this.buttons & UserMessageButtons.Cancel) == UserMessageButtons.Cancel)
+                this.stackPanelButtons.Children.Add(this.buttonList[UserMessageButtons.Cancel]);
 
             // A single button is centred and several are right-aligned. A mask of 0 shows no
             // buttons, so the window can only be closed from its frame.
@@ -243,8 +243,8 @@ namespace PELBEZA.ProgramFrame.DN4.Default
         }       
 
         /// <summary>
-        /// Read this after ShowDialog returns. The values are the same codes as the matching
-        /// MessageBoxResult members for OK, Cancel, Yes and No.
+        /// Read this after ShowDialog returns. The values for OK and Cancel are the same codes as
+        /// the matching MessageBoxResult members.
         /// </summary>
         public int UserResult
         {

@@ -99,8 +99,7 @@ namespace PELBEZA.ProgramFrame.DN4.Default.UserMessages
             dlg.DetailMessageVisible = true;
             dlg.CheckVisible = false;
             dlg.MessageIcon = UserMessageHelper.GetSystemImage(MessageBoxImage.Error);
-            // 0x01 selects only the OK button, using the bit values defined in MessageBoxWindow.
-            dlg.Buttons = 0x01;
+            dlg.Buttons = UserMessageButtons.OK;
             dlg.Topmost = true;
             // Runs modally. UserResult is never read here, and the method always returns 0.
             dlg.ShowDialog();
