@@ -118,8 +118,8 @@ namespace Elstep_4_Editor.Actions
         for (int i = 0; i < count; i++)
         {
           var item = (DocumentContent.ParameterEditorItem)ProgramGlobals.DocumentManager["Main"].GetDocumentProperty("Parameters", "row" + i);
-          var teiean = f.Read("Parameter", item.Code, string.Empty);
-          var str = EL4Helper.GetTeiString(teiean, 0);
+          var entry = f.Read("Parameter", item.Code, string.Empty);
+          var str = EL4Helper.GetTeiString(entry, 0);
           var namevalue = str.Split(':');
           // Entries without a name:value pair or with an empty value become NaN rather than
           // throwing.
@@ -134,7 +134,7 @@ namespace Elstep_4_Editor.Actions
             item.ParameterValue = Convert.ToDouble(snum, culture);
           }
           // The comment follows the ';'; a missing comment keeps the row's previous comment.
-          var parts = teiean.Split(';');
+          var parts = entry.Split(';');
           if (parts.Length >= 2)
           {
             item.Comment = parts[1];
@@ -149,10 +149,10 @@ namespace Elstep_4_Editor.Actions
       // File keys are 1-based (S1, S2, ...) while document rows are 0-based, hence row index-1.
       for (int index = 1; index <= count; index++)
       {
-        var teiean = f.Read("StringListe", "S" + index, "");
+        var entry = f.Read("StringListe", "S" + index, "");
         var item = (DocumentContent.TerminalListItem)ProgramGlobals.DocumentManager["Main"].GetDocumentProperty("TerminalList", "row" + (index - 1));
         // The entry is "data;comment"; a missing comment keeps the row's previous comment.
-        var data = teiean.Split(';');
+        var data = entry.Split(';');
         if (data.Length >= 1)
         {
           item.Data = data[0];
@@ -210,9 +210,9 @@ namespace Elstep_4_Editor.Actions
       {
         // Missing channel keys fall back to "N:0 V:2000 M:0;", so every row is rewritten even when
         // the file is short.
-        var teiean = f.Read("KanalListe", "K" + index, "N:0 V:2000 M:0;");
+        var entry = f.Read("KanalListe", "K" + index, "N:0 V:2000 M:0;");
         var item = (DocumentContent.ChannelEditorItem)ProgramGlobals.DocumentManager["Main"].GetDocumentProperty("Channels", "row" + (index - 1));
-        var data = teiean.Split(';');
+        var data = entry.Split(';');
         item.Mask = templateItem.Mask;
         if (data.Length >= 1)
         {
@@ -242,8 +242,7 @@ namespace Elstep_4_Editor.Actions
       value = ds.GetItem(rid);
       if (value is DataSources.GFunctionTemplateItem)
       {
-        DataSources.GFunctionTemplateItem templateItem = null;
-        templateItem = (DataSources.GFunctionTemplateItem)value;
+        DataSources.GFunctionTemplateItem templateItem = (DataSources.GFunctionTemplateItem)value;
         defaultMask = templateItem.Mask;
         defaultValue = templateItem.DefaultText;
       }
@@ -271,8 +270,8 @@ namespace Elstep_4_Editor.Actions
       // old content.
       for (int index = 0; index < rowCount && index < list.Length; index++)
       {
-        var teiean = f.Read("NCProgramm", list[index], string.Empty);
-        var texts = teiean.Split(';');
+        var entry = f.Read("NCProgramm", list[index], string.Empty);
+        var texts = entry.Split(';');
         // Each row needs at least "gfunction;parameter;comment"; one short row aborts the whole
         // load with a system error.
         if (texts == null || texts.Length < 3)
@@ -280,14 +279,13 @@ namespace Elstep_4_Editor.Actions
           throw new Exception("ErrMsg_InvalidFileFormat");
         }
         var item = (DocumentContent.NCProgramEditorItem)ProgramGlobals.DocumentManager["Main"].GetDocumentProperty("NC-Program", "row" + index);
-        item.GFunction = Convert.ToInt32(EL4Helper.GetValue(EL4Helper.GetTeiString(teiean, 0)));
-        item.Comment = EL4Helper.GetTeiString(teiean, 2);
+        item.GFunction = Convert.ToInt32(EL4Helper.GetValue(EL4Helper.GetTeiString(entry, 0)));
+        item.Comment = EL4Helper.GetTeiString(entry, 2);
         ds = ProgramGlobals.DataSources["GFF"];
         value = ds.GetItem(item.GFunction);
         if (value is DataSources.GFunctionTemplateItem)
         {
-          DataSources.GFunctionTemplateItem templateItem = null;
-          templateItem = (DataSources.GFunctionTemplateItem)value;
+          DataSources.GFunctionTemplateItem templateItem = (DataSources.GFunctionTemplateItem)value;
           item.Mask = templateItem.Mask;
           item.Parameter = EL4Helper.CreateMaskValue(item.Mask, texts[1]);
         }

@@ -124,8 +124,7 @@ namespace Elstep_4_Editor.Actions
 
                                 if (gFunctionItem is GFunctionTemplateItem)
                                 {
-                                    GFunctionTemplateItem item = null;
-                                    item = (GFunctionTemplateItem)gFunctionItem;
+                                    GFunctionTemplateItem item = (GFunctionTemplateItem)gFunctionItem;
 
                                     globalMask = item.Mask;
                                     globalParameter = item.DefaultText;
@@ -161,8 +160,7 @@ namespace Elstep_4_Editor.Actions
 
                                         if (gFunctionItem is GFunctionTemplateItem)
                                         {
-                                            GFunctionTemplateItem itemTemplate = null;
-                                            itemTemplate = (GFunctionTemplateItem)gFunctionItem;
+                                            GFunctionTemplateItem itemTemplate = (GFunctionTemplateItem)gFunctionItem;
 
                                             item.Mask = itemTemplate.Mask;
                                         }

@@ -23,23 +23,23 @@ namespace Elstep_4_Editor.Actions
             object actionResult = null;
 
             ActionResult result = null;
-            int molRowFirst = 0;
-            int molRowLast = 1;
+            int firstRow = 0;
+            int lastRow = 1;
 
             try
             {
                 OnBeginExecute(new ActionEventArgs(this));
 
-                molRowFirst = 0;
-                molRowLast = 10;
+                firstRow = 0;
+                lastRow = 10;
 
                 var dlg = new NCProgramRowSelectionWindow();
 
-                dlg.FirstRow = molRowFirst;
+                dlg.FirstRow = firstRow;
                 // The highest selectable index is RowCount - 1, so the dialog works with
                 // zero-based row indices; a document with 25 rows allows 0 to 24.
                 dlg.FirstRowMaximum = (int)ProgramGlobals.DocumentManager["Main"].GetDocumentProperty("NC-Program", "RowCount") - 1;
-                dlg.LastRow = molRowLast;
+                dlg.LastRow = lastRow;
                 dlg.LastRowMaximum = dlg.FirstRowMaximum;
 
                 if (parameter != null)
@@ -53,10 +53,10 @@ namespace Elstep_4_Editor.Actions
 
                 if (answer.HasValue && answer.Value == true)
                 {
-                    molRowFirst = Convert.ToInt32(dlg.FirstRow);
+                    firstRow = Convert.ToInt32(dlg.FirstRow);
                     // LastRow is returned one past the picked row, so the range is half-open:
                     // picking rows 3 to 7 yields FirstRow 3 and LastRow 8.
-                    molRowLast = Convert.ToInt32(dlg.LastRow) + 1;
+                    lastRow = Convert.ToInt32(dlg.LastRow) + 1;
 
                     actionSuccessful = true;
                 }
@@ -75,7 +75,7 @@ namespace Elstep_4_Editor.Actions
             {
                 // Built in finally so OnEndExecute always fires; after a cancel or an error the
                 // result carries actionSuccessful false and the preset 0 and 10.
-                result = new RowSelectionActionResult(this, actionSuccessful, actionResult, molRowFirst, molRowLast);
+                result = new RowSelectionActionResult(this, actionSuccessful, actionResult, firstRow, lastRow);
 
                 // Hier das Event aus lösen.
                 OnEndExecute(new ActionEndEventArgs(this, result));

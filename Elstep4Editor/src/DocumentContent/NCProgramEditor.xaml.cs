@@ -72,8 +72,7 @@
                 string paramDefault = string.Empty;
                 if (tmp is DataSources.GFunctionTemplateItem)
                 {
-                    DataSources.GFunctionTemplateItem item = null;
-                    item = (DataSources.GFunctionTemplateItem)tmp;
+                    DataSources.GFunctionTemplateItem item = (DataSources.GFunctionTemplateItem)tmp;
                     mask = item.Mask;
                     paramDefault = item.DefaultText;
                 }
@@ -105,7 +104,6 @@
 
                 if (tmp is DataSources.GFunctionTemplateItem)
                 {
-                    item = null;
                     item = (DataSources.GFunctionTemplateItem)tmp;
                     mask = item.Mask;
                 }
@@ -239,8 +237,7 @@
 
                     if (tmp is DataSources.GFunctionTemplateItem)
                     {
-                        DataSources.GFunctionTemplateItem item = null;
-                        item = (DataSources.GFunctionTemplateItem)tmp;
+                        DataSources.GFunctionTemplateItem item = (DataSources.GFunctionTemplateItem)tmp;
                         mask = item.Mask;
                     }
 
@@ -296,8 +293,7 @@
 
                     if (tmp is DataSources.GFunctionTemplateItem)
                     {
-                        DataSources.GFunctionTemplateItem item = null;
-                        item = (DataSources.GFunctionTemplateItem)tmp;
+                        DataSources.GFunctionTemplateItem item = (DataSources.GFunctionTemplateItem)tmp;
                         mask = item.Mask;
                     }
 
