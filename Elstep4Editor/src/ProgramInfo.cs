@@ -156,8 +156,7 @@
             {
                 get
                 {
-                    string path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
-                    return path;
+                    return System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
                 }
             }
 
@@ -177,8 +176,7 @@
                 {
                     // The per-user INI file read by ChannelTemplateCollection.Load. Its existence
                     // is not checked here.
-                    string filePath = Path.Combine(ProgramInfo.DefaultUserFilesDir, "EL4.ini");
-                    return filePath;
+                    return Path.Combine(ProgramInfo.DefaultUserFilesDir, "EL4.ini");
                 }
             }
 

@@ -12,8 +12,7 @@ namespace Elstep_4_Editor.Converter
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            string result = String.Format("P{0}:", value);
-            return result;
+            return String.Format("P{0}:", value);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -164,7 +164,7 @@ namespace Elstep_4_Editor.NotifyProperty
           switch (c)
           {
             // A second ESC restarts the sequence.
-            case '\u001b':
+            case Char_Esc:
               // ESC A - Cursor auf
               // ESC B - Cursor ab
               // ESC C - Cursor rechts
